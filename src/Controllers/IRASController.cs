@@ -56,14 +56,14 @@ namespace IRASAPIAPP.Controllers
             Session.Remove("CorpPassState");
             // Needs both code and state, a non-empty stored state and an exact ordinal match;
             // anything else goes to Error.
-            if(this.Request.QueryString.HasKeys()&& this.Request.QueryString.AllKeys.Contains("code")&& this.Request.QueryString.AllKeys.Contains("state")
+            if(this.Request.QueryString.Count > 0&& this.Request.QueryString.AllKeys.Contains("code")&& this.Request.QueryString.AllKeys.Contains("state")
                 && !string.IsNullOrEmpty(expectedState) && string.Equals(this.Request.QueryString.Get("state"), expectedState, StringComparison.Ordinal))
             {
                 var code = this.Request.QueryString.Get("code");
                 var helper = new Helper();
                 string corpPassToken= helper.GetCorpPassToken(code);
-                // TempData holds the token for the next request only, so SubmitDonations sees it
-                // once.
+                // TempData holds the token until SubmitDonations reads and removes it, so it is
+                // sent once.
                 TempData["mydata"] = corpPassToken;
                return RedirectToAction("Submission","IRAS");
             }
@@ -99,6 +99,7 @@ namespace IRASAPIAPP.Controllers
         public ActionResult SubmitDonations()
         {
             string token = TempData["mydata"] as string;
+            TempData.Remove("mydata");
            
             if (!string.IsNullOrEmpty(token))
             {
