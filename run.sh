@@ -9,6 +9,7 @@ cd "$(dirname "$0")"
 root="$PWD"
 run=$(mktemp -d)
 trap 'kill $(jobs -p) 2>/dev/null; wait; rm -rf "$run"' EXIT
+trap exit INT TERM
 dotnet build src -v q -nologo
 dotnet build stubs/IrasApiStub -v q -nologo
 dotnet stubs/IrasApiStub/bin/Debug/net10.0/IrasApiStub.dll &
