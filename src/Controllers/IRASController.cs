@@ -118,7 +118,11 @@ namespace IRASAPIAPP.Controllers
                 //Declaration C
                 string responseUnqualifiedDonation = helper.SubmitDonations(token, "C");
                 // Only the C response is kept for the Success page; the A1, A2 and B responses are
-                // not stored.
+                // not stored. Without C's acknowledgement code the user goes to Error.
+                if (string.IsNullOrEmpty(responseUnqualifiedDonation))
+                {
+                    return RedirectToAction("Error", "IRAS");
+                }
                 TempData["result"] = responseUnqualifiedDonation;
                 return RedirectToAction("Success", "IRAS");
 

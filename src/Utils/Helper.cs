@@ -215,8 +215,8 @@ namespace IRASAPIAPP.Utils
 
         public string GetCorpPassLoginUrl()
         {
-            string url = $"{ CorpPassAuthAPIBaseURL }?scope={{0}}&callback_url={{1}}&tax_agent={{2}}&state={{3}}&X-IBM-Client-Id={{4}}&X-IBM-Client-Secret={{5}}";
-            string OAuthUrl = string.Format(url, Scope, CallBackURL, TaxAgent, "7007d091-21b7-ed11-b596-6045bd57c81d", ClientId, ClientSecret);
+            string url = $"{ CorpPassAuthAPIBaseURL }?scope={{0}}&callback_url={{1}}&tax_agent={{2}}&state={{3}}&X-IBM-Client-Id={{4}}";
+            string OAuthUrl = string.Format(url, Scope, CallBackURL, TaxAgent, "7007d091-21b7-ed11-b596-6045bd57c81d", ClientId);
 
             var CorpPassAuthAPIResponseURL = string.Empty;
 
@@ -275,8 +275,11 @@ namespace IRASAPIAPP.Utils
                 if (ex.Response != null)
                 {
                     Stream stream = ex.Response.GetResponseStream();
-                    StreamReader sr = new StreamReader(stream, System.Text.Encoding.UTF8);
-                    _log.Error("Error inside GetCorpPassLoginUrl()-->" + sr.ReadToEnd());
+                    using (ex.Response)
+                    using (StreamReader sr = new StreamReader(stream, System.Text.Encoding.UTF8))
+                    {
+                        _log.Error("Error inside GetCorpPassLoginUrl()-->" + sr.ReadToEnd());
+                    }
                 }
                 CorpPassAuthAPIResponseURL = "";
             }
@@ -286,8 +289,8 @@ namespace IRASAPIAPP.Utils
 
         public string GetCorpPassToken(string code = "")
         {
-            string url = $"{ CorpPassTokenAPIBaseURL }?scope={{0}}&callback_url={{1}}&tax_agent={{2}}&state={{3}}&X-IBM-Client-Id={{4}}&X-IBM-Client-Secret={{5}}";
-            string OAuthUrl = string.Format(url, Scope, CallBackURL, TaxAgent, "7007d091-21b7-ed11-b596-6045bd57c81d", ClientId, ClientSecret);
+            string url = $"{ CorpPassTokenAPIBaseURL }?scope={{0}}&callback_url={{1}}&tax_agent={{2}}&state={{3}}&X-IBM-Client-Id={{4}}";
+            string OAuthUrl = string.Format(url, Scope, CallBackURL, TaxAgent, "7007d091-21b7-ed11-b596-6045bd57c81d", ClientId);
 
             var CorpPassTokenAPIResponseToken = string.Empty;
 
@@ -363,8 +366,11 @@ namespace IRASAPIAPP.Utils
                 if (ex.Response != null)
                 {
                     Stream stream = ex.Response.GetResponseStream();
-                    StreamReader sr = new StreamReader(stream, System.Text.Encoding.UTF8);
-                    _log.Error("Error inside GetCorpPassToken()-->" + sr.ReadToEnd());
+                    using (ex.Response)
+                    using (StreamReader sr = new StreamReader(stream, System.Text.Encoding.UTF8))
+                    {
+                        _log.Error("Error inside GetCorpPassToken()-->" + sr.ReadToEnd());
+                    }
                 }
 
                 return "";
@@ -945,8 +951,11 @@ namespace IRASAPIAPP.Utils
                 if (ex.Response != null)
                 {
                     Stream stream = ex.Response.GetResponseStream();
-                    StreamReader sr = new StreamReader(stream, System.Text.Encoding.UTF8);
-                    _log.Error("Error inside SubmitDonations()-->" + sr.ReadToEnd());
+                    using (ex.Response)
+                    using (StreamReader sr = new StreamReader(stream, System.Text.Encoding.UTF8))
+                    {
+                        _log.Error("Error inside SubmitDonations()-->" + sr.ReadToEnd());
+                    }
                 }
 
                 return "";

@@ -1,7 +1,8 @@
 // Stand-in for the IRAS API and the CorpPass sign-in, which can't be reached from here.
 // It serves on http://127.0.0.1:8081/ exactly what Helper and the browser call: the CorpPass
 // auth URL, a login page that signs in at once (no form, no accounts), the token URL and the
-// donation URL, each answer computed from its request. Web.config's settings point at it.
+// donation URL, each answer computed from its request; a client secret in a URL is refused.
+// Web.config's settings point at it.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -45,6 +46,11 @@ namespace IrasApiStub
         {
             var request = context.Request;
             var query = request.QueryString;
+            if (query["X-IBM-Client-Secret"] != null)
+            {
+                Reply(context, request.Url.AbsolutePath, Failure("the client secret belongs in the X-IBM-Client-Secret header, not in the URL"));
+                return;
+            }
             switch (request.Url.AbsolutePath)
             {
                 case "/Authentication/CorpPassAuth":
