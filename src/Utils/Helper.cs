@@ -244,8 +244,7 @@ namespace IRASAPIAPP.Utils
                     DataContractJsonSerializer serializer = new DataContractJsonSerializer(typeof(CorpPassAuthAPIResponse));
                     MemoryStream stream1 = new MemoryStream(Encoding.UTF8.GetBytes(result));
 
-                    object objResponse = serializer.ReadObject(stream1);
-                    CorpPassAuthAPIResponse jsonResponse = objResponse as CorpPassAuthAPIResponse;
+                    CorpPassAuthAPIResponse jsonResponse = serializer.ReadObject(stream1) as CorpPassAuthAPIResponse;
 
                     if (jsonResponse != null)
                     {
@@ -292,8 +291,6 @@ namespace IRASAPIAPP.Utils
             string url = $"{ CorpPassTokenAPIBaseURL }?scope={{0}}&callback_url={{1}}&tax_agent={{2}}&state={{3}}&X-IBM-Client-Id={{4}}";
             string OAuthUrl = string.Format(url, Scope, CallBackURL, TaxAgent, "7007d091-21b7-ed11-b596-6045bd57c81d", ClientId);
 
-            var CorpPassTokenAPIResponseToken = string.Empty;
-
             try
             {
                 log4net.Config.XmlConfigurator.Configure();    //for log4net dll
@@ -335,8 +332,7 @@ namespace IRASAPIAPP.Utils
                     DataContractJsonSerializer serializer = new DataContractJsonSerializer(typeof(CorpPassTokenAPIResponse));
                     MemoryStream stream1 = new MemoryStream(Encoding.UTF8.GetBytes(result));
 
-                    object objResponse = serializer.ReadObject(stream1);
-                    CorpPassTokenAPIResponse jsonResponse = objResponse as CorpPassTokenAPIResponse;
+                    CorpPassTokenAPIResponse jsonResponse = serializer.ReadObject(stream1) as CorpPassTokenAPIResponse;
 
                     if (jsonResponse != null)
                     {
@@ -869,16 +865,11 @@ namespace IRASAPIAPP.Utils
 
         public string SubmitDonations(string token = "", string methodcall = "")
         {            
-            string url = $"{ DonationAPIURL }";
-            string OAuthUrl = url;
-
-            var SubmitDonationAPIToken = string.Empty;
-
             try
             {
                 log4net.Config.XmlConfigurator.Configure();    //for log4net dll
 
-                var request = (HttpWebRequest)WebRequest.Create(OAuthUrl);
+                var request = (HttpWebRequest)WebRequest.Create(DonationAPIURL);
                 request.ContentType = "application/json;";
                 request.Method = "POST";
                 request.Headers["X-IBM-Client-Id"] = ClientId;
@@ -920,8 +911,7 @@ namespace IRASAPIAPP.Utils
                     DataContractJsonSerializer serializer = new DataContractJsonSerializer(typeof(CorpPassTokenAPIResponse));
                     MemoryStream stream1 = new MemoryStream(Encoding.UTF8.GetBytes(result));
 
-                    object objResponse = serializer.ReadObject(stream1);
-                    CorpPassTokenAPIResponse jsonResponse = objResponse as CorpPassTokenAPIResponse;
+                    CorpPassTokenAPIResponse jsonResponse = serializer.ReadObject(stream1) as CorpPassTokenAPIResponse;
 
                     if (jsonResponse != null)
                     {
