@@ -33,8 +33,7 @@ namespace IRASAPIAPP.Controllers
             // parameters.
             query["state"] = state;
             builder.Query = query.ToString();
-            var redirectResult = Redirect(builder.Uri.AbsoluteUri);
-            return redirectResult;
+            return Redirect(builder.Uri.AbsoluteUri);
         }
 
         private static string CreateState()
@@ -113,17 +112,17 @@ namespace IRASAPIAPP.Controllers
 
                 //Declaration B
                 
-                string responseDeclarationDDonationsReceived = helper.SubmitDonations(token, "B");
+                string responseDeclarationB = helper.SubmitDonations(token, "B");
 
                 //Declaration C
-                string responseUnqualifiedDonation = helper.SubmitDonations(token, "C");
+                string responseDeclarationC = helper.SubmitDonations(token, "C");
                 // Only the C response is kept for the Success page; the A1, A2 and B responses are
                 // not stored. Without C's acknowledgement code the user goes to Error.
-                if (string.IsNullOrEmpty(responseUnqualifiedDonation))
+                if (string.IsNullOrEmpty(responseDeclarationC))
                 {
                     return RedirectToAction("Error", "IRAS");
                 }
-                TempData["result"] = responseUnqualifiedDonation;
+                TempData["result"] = responseDeclarationC;
                 return RedirectToAction("Success", "IRAS");
 
             }
